@@ -1,0 +1,7 @@
+namespace ValviRex.Core.DependencyInjection
+{
+    public interface IFactory<out T>
+    {
+        T Create();
+    }
+}
