@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using Newtonsoft.Json;
 
 namespace ValviRex.Core.Json
 {
@@ -19,5 +20,11 @@ namespace ValviRex.Core.Json
 
         internal static bool IsNullable(this Type type) => type.GetTypeInfo().IsValueType == false ||
                                                            Nullable.GetUnderlyingType(type) != null;
+
+        /// <summary>
+        /// Serializes the value to a JSON string.
+        /// </summary>
+        /// <param name="value">The value to serialize.</param>
+        public static string SerializeToString(this object value) => JsonConvert.SerializeObject(value);
     }
 }
