@@ -128,7 +128,7 @@ internal sealed class ejldq
                 if (this.storedRemaining > 0)
                 {
                     int length = Math.Min(count, this.storedRemaining);
-                    this.reader.ReadBytes(buffer, offset, length);
+                    length = this.reader.ReadBytes(buffer, offset, length);
                     this.window.Write(buffer, offset, length);
                     this.storedRemaining -= length;
                     offset += length;
@@ -377,11 +377,12 @@ internal sealed class ejldq
             this.bitsInBuffer = (this.bitsUsed = 0);
             this.bitBuffer = 0u;
         }
-        internal void ReadBytes(byte[] buffer, int offset, int count)
+        internal int ReadBytes(byte[] buffer, int offset, int count)
         {
             int num = this.stream.Read(buffer, offset, count);
             // Position advances by the bytes actually returned, which can be fewer than count.
             this.Position += (long)(num << 3);
+            return num;
         }
     }
     private sealed class OutputWindow

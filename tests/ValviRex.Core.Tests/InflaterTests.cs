@@ -33,6 +33,11 @@ namespace ValviRex.Core.Tests
             Assert.Equal("stored", Inflate(_stored));
             Assert.Equal("fixed fixed fixed", Inflate(_fixed));
             Assert.Equal("aabaabaabaabaabaabaa", Inflate(_dynamic));
+            using (var output = new MemoryStream())
+            {
+                ejldq.kpmkt(new OneByteReadStream(_stored), output);
+                Assert.Equal("stored", Encoding.ASCII.GetString(output.ToArray()));
+            }
         }
 
         [Fact]
@@ -68,6 +73,21 @@ namespace ValviRex.Core.Tests
         public void Kpmkt_ThrowsOverflowOnACutOffStream()
         {
             Assert.Throws<OverflowException>(() => Inflate(_fixed.Take(3).ToArray()));
+        }
+
+        /// <summary>
+        /// Hands out at most one byte per Read, as a network stream may.
+        /// </summary>
+        private sealed class OneByteReadStream : MemoryStream
+        {
+            public OneByteReadStream(byte[] data) : base(data)
+            {
+            }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                return base.Read(buffer, offset, Math.Min(count, 1));
+            }
         }
     }
 }
