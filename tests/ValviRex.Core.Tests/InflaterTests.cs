@@ -20,9 +20,14 @@ namespace ValviRex.Core.Tests
 
         private static string Inflate(byte[] packed)
         {
+            return Inflate(new MemoryStream(packed));
+        }
+
+        private static string Inflate(Stream input)
+        {
             using (var output = new MemoryStream())
             {
-                ejldq.kpmkt(new MemoryStream(packed), output);
+                ejldq.kpmkt(input, output);
                 return Encoding.ASCII.GetString(output.ToArray());
             }
         }
@@ -33,11 +38,7 @@ namespace ValviRex.Core.Tests
             Assert.Equal("stored", Inflate(_stored));
             Assert.Equal("fixed fixed fixed", Inflate(_fixed));
             Assert.Equal("aabaabaabaabaabaabaa", Inflate(_dynamic));
-            using (var output = new MemoryStream())
-            {
-                ejldq.kpmkt(new OneByteReadStream(_stored), output);
-                Assert.Equal("stored", Encoding.ASCII.GetString(output.ToArray()));
-            }
+            Assert.Equal("stored", Inflate(new OneByteReadStream(_stored)));
         }
 
         [Fact]
