@@ -26,7 +26,7 @@ internal sealed class ejldq
         private const int MaxLengthSymbol = 285;
         private const int StoredLengthMask = 41959;
         private ejldq.BitReader reader;
-        private ejldp tables;
+        private BlockTrees tables;
         private bool lastBlock;
         private int storedRemaining;
         private long blockStartBits;
@@ -105,16 +105,16 @@ internal sealed class ejldq
             else if (this.blockType == FixedBlock)
             {
                 this.storedRemaining = 0;
-                this.tables = ejldl.ciovk;
+                this.tables = InflaterTables.FixedTrees;
                 this.blockEnded = false;
             }
             else if (this.blockType == DynamicBlock)
             {
-                ejldn[] literalLengths;
-                ejldn[] distances;
+                HuffmanCode[] literalLengths;
+                HuffmanCode[] distances;
                 this.ReadDynamicTables(this.reader, out literalLengths, out distances);
                 this.storedRemaining = 0;
-                this.tables = ejldl.kpmke(literalLengths, distances);
+                this.tables = InflaterTables.CreateTrees(literalLengths, distances);
                 this.blockEnded = false;
             }
             this.positionBits = this.reader.Position;
@@ -146,7 +146,7 @@ internal sealed class ejldq
                 {
                     do
                     {
-                        int symbol = ejldq.ymgnf.DecodeSymbol(this.reader, this.tables.ciovf);
+                        int symbol = ejldq.ymgnf.DecodeSymbol(this.reader, this.tables.LiteralLengthTree);
                         this.blockEnded = symbol == EndOfBlock;
                         if (this.blockEnded)
                         {
@@ -164,7 +164,7 @@ internal sealed class ejldq
                         if (symbol <= MaxLengthSymbol)
                         {
                             int length = ejldq.ymgnf.ReadLength(this.reader, symbol);
-                            int distance = ejldq.ymgnf.ReadDistance(this.reader, this.tables.ciovq);
+                            int distance = ejldq.ymgnf.ReadDistance(this.reader, this.tables.DistanceTree);
                             this.copyDistance = distance;
                             this.copyLength = length;
                             this.CopyMatch(buffer, ref offset, ref count);
@@ -225,31 +225,31 @@ internal sealed class ejldq
             {
             }
         }
-        private static int DecodeSymbol(ejldq.BitReader reader, ejldo node)
+        private static int DecodeSymbol(ejldq.BitReader reader, HuffmanNode node)
         {
             // Walks the tree one bit per level until it reaches a leaf.
-            while (node != null && !node.ciovf)
+            while (node != null && !node.IsLeaf)
             {
-                node = (reader.ReadBits(1) > 0) ? node.ciovg : node.ciovr;
+                node = (reader.ReadBits(1) > 0) ? node.One : node.Zero;
             }
-            return node.ciovq;
+            return node.Symbol;
         }
         private static int ReadLength(ejldq.BitReader reader, int symbol)
         {
             int baseLength;
             int extraBits;
-            ejldl.kpmkh(symbol, out baseLength, out extraBits);
+            InflaterTables.GetLength(symbol, out baseLength, out extraBits);
             if (extraBits > 0)
             {
                 return baseLength + reader.ReadBits(extraBits);
             }
             return baseLength;
         }
-        private static int ReadDistance(ejldq.BitReader reader, ejldo tree)
+        private static int ReadDistance(ejldq.BitReader reader, HuffmanNode tree)
         {
             int symbol = ejldq.ymgnf.DecodeSymbol(reader, tree);
-            int baseDistance = ejldl.ciovo[symbol];
-            int extraBits = ejldl.ciovp[symbol];
+            int baseDistance = InflaterTables.DistanceBase[symbol];
+            int extraBits = InflaterTables.DistanceExtraBits[symbol];
             if (extraBits <= 0)
             {
                 return baseDistance;
@@ -257,14 +257,14 @@ internal sealed class ejldq
             int extra = reader.ReadBits(extraBits);
             return baseDistance + extra;
         }
-        private void ReadDynamicTables(ejldq.BitReader reader, out ejldn[] literalLengths, out ejldn[] distances)
+        private void ReadDynamicTables(ejldq.BitReader reader, out HuffmanCode[] literalLengths, out HuffmanCode[] distances)
         {
             // Header counts: 257 to 288 literal/length codes, 1 to 32 distance codes and 4 to 19
             // code-length codes.
             int literalCount = reader.ReadBits(5) + 257;
             int distanceCount = reader.ReadBits(5) + 1;
             int codeLengthCount = reader.ReadBits(4) + 4;
-            int[] order = ejldl.ciovl;
+            int[] order = InflaterTables.CodeLengthOrder;
             int[] codeLengthLengths = new int[19];
             for (int i = 0; i < codeLengthCount; i++)
             {
@@ -272,24 +272,24 @@ internal sealed class ejldq
                 // sent stay 0.
                 codeLengthLengths[order[i]] = reader.ReadBits(3);
             }
-            ejldo codeLengthTree = ejldl.kpmkf(ejldl.kpmkc(codeLengthLengths));
+            HuffmanNode codeLengthTree = InflaterTables.BuildTree(InflaterTables.CreateCodes(codeLengthLengths));
             // Literal and distance lengths are read as one sequence, so a repeat run may cross
             // from one set into the other.
             int[] lengths = ejldq.ymgnf.ReadCodeLengths(reader, codeLengthTree, literalCount + distanceCount);
-            literalLengths = new ejldn[literalCount];
+            literalLengths = new HuffmanCode[literalCount];
             for (int i = 0; i < literalCount; i++)
             {
-                literalLengths[i].ciovq = lengths[i];
+                literalLengths[i].Length = lengths[i];
             }
-            ejldl.kpmkd(literalLengths);
-            distances = new ejldn[distanceCount];
+            InflaterTables.AssignCodes(literalLengths);
+            distances = new HuffmanCode[distanceCount];
             for (int i = 0; i < distanceCount; i++)
             {
-                distances[i].ciovq = lengths[i + literalCount];
+                distances[i].Length = lengths[i + literalCount];
             }
-            ejldl.kpmkd(distances);
+            InflaterTables.AssignCodes(distances);
         }
-        private static int[] ReadCodeLengths(ejldq.BitReader reader, ejldo tree, int total)
+        private static int[] ReadCodeLengths(ejldq.BitReader reader, HuffmanNode tree, int total)
         {
             int[] lengths = new int[total];
             for (int i = 0; i < total; i++)

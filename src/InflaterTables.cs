@@ -1,51 +1,51 @@
 using System;
 
 /// <summary>
-/// The code length of one symbol and the canonical Huffman code that kpmkd assigns to it.
+/// The code length of one symbol and the canonical Huffman code that AssignCodes assigns to it.
 /// </summary>
-internal struct ejldn
+internal struct HuffmanCode
 {
-    internal int ciovq;
+    internal int Length;
     internal int Code;
 }
 
 /// <summary>
 /// A node of a decoding tree: a leaf holds a symbol, an inner node a child for each bit.
 /// </summary>
-internal sealed class ejldo
+internal sealed class HuffmanNode
 {
-    internal bool ciovf;
-    internal int ciovq;
-    internal ejldo ciovg;
-    internal ejldo ciovr;
+    internal bool IsLeaf;
+    internal int Symbol;
+    internal HuffmanNode One;
+    internal HuffmanNode Zero;
 }
 
 /// <summary>
-/// The decoding trees of one block: literal/length in ciovf, distance in ciovq.
+/// The decoding trees of one block: literal/length in LiteralLengthTree, distance in DistanceTree.
 /// </summary>
-internal sealed class ejldp
+internal sealed class BlockTrees
 {
-    internal ejldo ciovf;
-    internal ejldo ciovq;
+    internal HuffmanNode LiteralLengthTree;
+    internal HuffmanNode DistanceTree;
 }
 
 /// <summary>
 /// The Huffman tables of the stream format (RFC 1951 3.2.2 to 3.2.7).
 /// </summary>
-internal static class ejldl
+internal static class InflaterTables
 {
-    internal static readonly int[] ciovl = { 16, 17, 18, 0, 8, 7, 9, 6, 10, 5, 11, 4, 12, 3, 13, 2, 14, 1, 15 };
-    internal static readonly int[] ciovo =
+    internal static readonly int[] CodeLengthOrder = { 16, 17, 18, 0, 8, 7, 9, 6, 10, 5, 11, 4, 12, 3, 13, 2, 14, 1, 15 };
+    internal static readonly int[] DistanceBase =
     {
         1, 2, 3, 4, 5, 7, 9, 13, 17, 25, 33, 49, 65, 97, 129, 193, 257, 385, 513, 769, 1025, 1537, 2049, 3073,
         4097, 6145, 8193, 12289, 16385, 24577
     };
-    internal static readonly int[] ciovp =
+    internal static readonly int[] DistanceExtraBits =
     {
         0, 0, 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 7, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 13
     };
-    internal static readonly ejldp ciovk;
-    static ejldl()
+    internal static readonly BlockTrees FixedTrees;
+    static InflaterTables()
     {
         int[] literalLengths = new int[288];
         for (int i = 0; i < literalLengths.Length; i++)
@@ -57,9 +57,9 @@ internal static class ejldl
         {
             distanceLengths[i] = 5;
         }
-        ciovk = ejldl.kpmke(ejldl.kpmkc(literalLengths), ejldl.kpmkc(distanceLengths));
+        FixedTrees = InflaterTables.CreateTrees(InflaterTables.CreateCodes(literalLengths), InflaterTables.CreateCodes(distanceLengths));
     }
-    internal static void kpmkh(int symbol, out int baseLength, out int extraBits)
+    internal static void GetLength(int symbol, out int baseLength, out int extraBits)
     {
         // Symbols 257 to 264 stand for lengths 3 to 10, 285 for 258; from 265 on, every four
         // symbols take one more extra bit and double the step.
@@ -79,19 +79,19 @@ internal static class ejldl
         extraBits = n / 4;
         baseLength = ((4 + n % 4) << extraBits) + 3;
     }
-    internal static void kpmkd(ejldn[] codes)
+    internal static void AssignCodes(HuffmanCode[] codes)
     {
         int maxLength = 0;
-        foreach (ejldn code in codes)
+        foreach (HuffmanCode code in codes)
         {
-            maxLength = Math.Max(maxLength, code.ciovq);
+            maxLength = Math.Max(maxLength, code.Length);
         }
         int[] counts = new int[maxLength + 1];
-        foreach (ejldn code in codes)
+        foreach (HuffmanCode code in codes)
         {
-            if (code.ciovq > 0)
+            if (code.Length > 0)
             {
-                counts[code.ciovq]++;
+                counts[code.Length]++;
             }
         }
         // The first code of each length follows the last code of the length before it.
@@ -104,50 +104,50 @@ internal static class ejldl
         }
         for (int i = 0; i < codes.Length; i++)
         {
-            if (codes[i].ciovq > 0)
+            if (codes[i].Length > 0)
             {
-                codes[i].Code = next[codes[i].ciovq]++;
+                codes[i].Code = next[codes[i].Length]++;
             }
         }
     }
-    internal static ejldn[] kpmkc(int[] lengths)
+    internal static HuffmanCode[] CreateCodes(int[] lengths)
     {
-        ejldn[] codes = new ejldn[lengths.Length];
+        HuffmanCode[] codes = new HuffmanCode[lengths.Length];
         for (int i = 0; i < lengths.Length; i++)
         {
-            codes[i].ciovq = lengths[i];
+            codes[i].Length = lengths[i];
         }
-        ejldl.kpmkd(codes);
+        InflaterTables.AssignCodes(codes);
         return codes;
     }
-    internal static ejldo kpmkf(ejldn[] codes)
+    internal static HuffmanNode BuildTree(HuffmanCode[] codes)
     {
-        ejldo root = new ejldo();
+        HuffmanNode root = new HuffmanNode();
         for (int symbol = 0; symbol < codes.Length; symbol++)
         {
-            ejldo node = root;
+            HuffmanNode node = root;
             // The code's most significant bit is read first, so it picks the child at the top.
-            for (int bit = codes[symbol].ciovq - 1; bit >= 0; bit--)
+            for (int bit = codes[symbol].Length - 1; bit >= 0; bit--)
             {
                 if (((codes[symbol].Code >> bit) & 1) > 0)
                 {
-                    node = node.ciovg ?? (node.ciovg = new ejldo());
+                    node = node.One ?? (node.One = new HuffmanNode());
                 }
                 else
                 {
-                    node = node.ciovr ?? (node.ciovr = new ejldo());
+                    node = node.Zero ?? (node.Zero = new HuffmanNode());
                 }
             }
-            if (codes[symbol].ciovq > 0)
+            if (codes[symbol].Length > 0)
             {
-                node.ciovf = true;
-                node.ciovq = symbol;
+                node.IsLeaf = true;
+                node.Symbol = symbol;
             }
         }
         return root;
     }
-    internal static ejldp kpmke(ejldn[] literalLengths, ejldn[] distances)
+    internal static BlockTrees CreateTrees(HuffmanCode[] literalLengths, HuffmanCode[] distances)
     {
-        return new ejldp { ciovf = ejldl.kpmkf(literalLengths), ciovq = ejldl.kpmkf(distances) };
+        return new BlockTrees { LiteralLengthTree = InflaterTables.BuildTree(literalLengths), DistanceTree = InflaterTables.BuildTree(distances) };
     }
 }
