@@ -13,7 +13,7 @@ namespace ValviRex.Core.Example
             using (Stream input = File.OpenRead(args[0]))
             using (Stream output = Console.OpenStandardOutput())
             {
-                ejldq.kpmkt(input, output);
+                Inflater.Inflate(input, output);
             }
         }
     }

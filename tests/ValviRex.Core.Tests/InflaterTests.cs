@@ -27,13 +27,13 @@ namespace ValviRex.Core.Tests
         {
             using (var output = new MemoryStream())
             {
-                ejldq.kpmkt(input, output);
+                Inflater.Inflate(input, output);
                 return Encoding.ASCII.GetString(output.ToArray());
             }
         }
 
         [Fact]
-        public void Kpmkt_InflatesStoredFixedAndDynamicBlocks()
+        public void Inflate_InflatesStoredFixedAndDynamicBlocks()
         {
             Assert.Equal("stored", Inflate(_stored));
             Assert.Equal("fixed fixed fixed", Inflate(_fixed));
@@ -42,13 +42,13 @@ namespace ValviRex.Core.Tests
         }
 
         [Fact]
-        public void Kpmku_ReadsMatchesLongerThanTheirDistanceInPieces()
+        public void Read_ReadsMatchesLongerThanTheirDistanceInPieces()
         {
-            var inflater = new ejldq.ymgnf(new MemoryStream(_manyA));
+            var inflater = new Inflater.Decoder(new MemoryStream(_manyA));
             var text = new StringBuilder();
             var buffer = new byte[7];
             int read;
-            while ((read = inflater.kpmku(buffer, 0, buffer.Length)) > 0)
+            while ((read = inflater.Read(buffer, 0, buffer.Length)) > 0)
             {
                 text.Append(Encoding.ASCII.GetString(buffer, 0, read));
             }
@@ -56,22 +56,22 @@ namespace ValviRex.Core.Tests
         }
 
         [Fact]
-        public void Kpmky_SkipsWhatIsThere_AndKpmkzDrainsTheRest()
+        public void Skip_SkipsWhatIsThere_AndSkipToEndDrainsTheRest()
         {
             var buffer = new byte[20];
-            var inflater = new ejldq.ymgnf(new MemoryStream(_fixed));
-            Assert.True(inflater.kpmky(6));
-            Assert.Equal("fixed fixed", Encoding.ASCII.GetString(buffer, 0, inflater.kpmku(buffer, 0, buffer.Length)));
+            var inflater = new Inflater.Decoder(new MemoryStream(_fixed));
+            Assert.True(inflater.Skip(6));
+            Assert.Equal("fixed fixed", Encoding.ASCII.GetString(buffer, 0, inflater.Read(buffer, 0, buffer.Length)));
 
-            Assert.False(new ejldq.ymgnf(new MemoryStream(_fixed)).kpmky(18));
+            Assert.False(new Inflater.Decoder(new MemoryStream(_fixed)).Skip(18));
 
-            var drained = new ejldq.ymgnf(new MemoryStream(_fixed));
-            drained.kpmkz();
-            Assert.Equal(0, drained.kpmku(buffer, 0, buffer.Length));
+            var drained = new Inflater.Decoder(new MemoryStream(_fixed));
+            drained.SkipToEnd();
+            Assert.Equal(0, drained.Read(buffer, 0, buffer.Length));
         }
 
         [Fact]
-        public void Kpmkt_ThrowsOverflowOnACutOffStream()
+        public void Inflate_ThrowsOverflowOnACutOffStream()
         {
             Assert.Throws<OverflowException>(() => Inflate(_fixed.Take(3).ToArray()));
         }

@@ -1,15 +1,15 @@
 using System;
 
-internal sealed class ejldq
+internal sealed class Inflater
 {
-    public static void kpmkt(System.IO.Stream input, System.IO.Stream output)
+    public static void Inflate(System.IO.Stream input, System.IO.Stream output)
     {
         byte[] array = new byte[4096];
-        global::ejldq.ymgnf inflater = new global::ejldq.ymgnf(input);
+        global::Inflater.Decoder inflater = new global::Inflater.Decoder(input);
         // Copies in 4096-byte pieces until the decoder returns nothing more.
         while (true)
         {
-            int num = inflater.kpmku(array, 0, array.Length);
+            int num = inflater.Read(array, 0, array.Length);
             if (num <= 0)
             {
                 break;
@@ -17,7 +17,7 @@ internal sealed class ejldq
             output.Write(array, 0, num);
         }
     }
-    public sealed class ymgnf
+    public sealed class Decoder
     {
         private const int StoredBlock = 6;
         private const int FixedBlock = 7;
@@ -25,7 +25,7 @@ internal sealed class ejldq
         private const int EndOfBlock = 256;
         private const int MaxLengthSymbol = 285;
         private const int StoredLengthMask = 41959;
-        private ejldq.BitReader reader;
+        private Inflater.BitReader reader;
         private BlockTrees tables;
         private bool lastBlock;
         private int storedRemaining;
@@ -37,14 +37,14 @@ internal sealed class ejldq
         /// <summary>
         /// The ring holds 32769 bytes, so back-references up to that distance can be served.
         /// </summary>
-        private ejldq.OutputWindow window = new ejldq.OutputWindow(32769);
+        private Inflater.OutputWindow window = new Inflater.OutputWindow(32769);
         private int blockType = -1;
         private int copyDistance = -1;
-        public ymgnf(System.IO.Stream input)
+        public Decoder(System.IO.Stream input)
         {
-            this.reader = new ejldq.BitReader(input);
+            this.reader = new Inflater.BitReader(input);
         }
-        public int kpmku(byte[] buffer, int offset, int count)
+        public int Read(byte[] buffer, int offset, int count)
         {
             if (count == 0 || this.finished)
             {
@@ -146,7 +146,7 @@ internal sealed class ejldq
                 {
                     do
                     {
-                        int symbol = ejldq.ymgnf.DecodeSymbol(this.reader, this.tables.LiteralLengthTree);
+                        int symbol = Inflater.Decoder.DecodeSymbol(this.reader, this.tables.LiteralLengthTree);
                         this.blockEnded = symbol == EndOfBlock;
                         if (this.blockEnded)
                         {
@@ -163,8 +163,8 @@ internal sealed class ejldq
                         // ignored.
                         if (symbol <= MaxLengthSymbol)
                         {
-                            int length = ejldq.ymgnf.ReadLength(this.reader, symbol);
-                            int distance = ejldq.ymgnf.ReadDistance(this.reader, this.tables.DistanceTree);
+                            int length = Inflater.Decoder.ReadLength(this.reader, symbol);
+                            int distance = Inflater.Decoder.ReadDistance(this.reader, this.tables.DistanceTree);
                             this.copyDistance = distance;
                             this.copyLength = length;
                             this.CopyMatch(buffer, ref offset, ref count);
@@ -201,14 +201,14 @@ internal sealed class ejldq
             offset += length;
             this.window.Write(chunk, 0, length);
         }
-        public bool kpmky(int count)
+        public bool Skip(int count)
         {
             byte[] array = new byte[1024];
             while (count > 0)
             {
                 // Skips by decoding into a scratch buffer of at most 1024 bytes at a time. The
                 // result is true only when all count bytes were consumed.
-                int num = this.kpmku(array, 0, Math.Min(1024, count));
+                int num = this.Read(array, 0, Math.Min(1024, count));
                 if (num <= 0)
                 {
                     break;
@@ -217,15 +217,15 @@ internal sealed class ejldq
             }
             return count <= 0;
         }
-        public void kpmkz()
+        public void SkipToEnd()
         {
             byte[] buffer = new byte[1024];
             // Decodes and discards the rest of the input.
-            while (this.kpmku(buffer, 0, 1024) > 0)
+            while (this.Read(buffer, 0, 1024) > 0)
             {
             }
         }
-        private static int DecodeSymbol(ejldq.BitReader reader, HuffmanNode node)
+        private static int DecodeSymbol(Inflater.BitReader reader, HuffmanNode node)
         {
             // Walks the tree one bit per level until it reaches a leaf.
             while (node != null && !node.IsLeaf)
@@ -234,7 +234,7 @@ internal sealed class ejldq
             }
             return node.Symbol;
         }
-        private static int ReadLength(ejldq.BitReader reader, int symbol)
+        private static int ReadLength(Inflater.BitReader reader, int symbol)
         {
             int baseLength;
             int extraBits;
@@ -245,9 +245,9 @@ internal sealed class ejldq
             }
             return baseLength;
         }
-        private static int ReadDistance(ejldq.BitReader reader, HuffmanNode tree)
+        private static int ReadDistance(Inflater.BitReader reader, HuffmanNode tree)
         {
-            int symbol = ejldq.ymgnf.DecodeSymbol(reader, tree);
+            int symbol = Inflater.Decoder.DecodeSymbol(reader, tree);
             int baseDistance = InflaterTables.DistanceBase[symbol];
             int extraBits = InflaterTables.DistanceExtraBits[symbol];
             if (extraBits <= 0)
@@ -257,7 +257,7 @@ internal sealed class ejldq
             int extra = reader.ReadBits(extraBits);
             return baseDistance + extra;
         }
-        private void ReadDynamicTables(ejldq.BitReader reader, out HuffmanCode[] literalLengths, out HuffmanCode[] distances)
+        private void ReadDynamicTables(Inflater.BitReader reader, out HuffmanCode[] literalLengths, out HuffmanCode[] distances)
         {
             // Header counts: 257 to 288 literal/length codes, 1 to 32 distance codes and 4 to 19
             // code-length codes.
@@ -275,7 +275,7 @@ internal sealed class ejldq
             HuffmanNode codeLengthTree = InflaterTables.BuildTree(InflaterTables.CreateCodes(codeLengthLengths));
             // Literal and distance lengths are read as one sequence, so a repeat run may cross
             // from one set into the other.
-            int[] lengths = ejldq.ymgnf.ReadCodeLengths(reader, codeLengthTree, literalCount + distanceCount);
+            int[] lengths = Inflater.Decoder.ReadCodeLengths(reader, codeLengthTree, literalCount + distanceCount);
             literalLengths = new HuffmanCode[literalCount];
             for (int i = 0; i < literalCount; i++)
             {
@@ -289,12 +289,12 @@ internal sealed class ejldq
             }
             InflaterTables.AssignCodes(distances);
         }
-        private static int[] ReadCodeLengths(ejldq.BitReader reader, HuffmanNode tree, int total)
+        private static int[] ReadCodeLengths(Inflater.BitReader reader, HuffmanNode tree, int total)
         {
             int[] lengths = new int[total];
             for (int i = 0; i < total; i++)
             {
-                int symbol = ejldq.ymgnf.DecodeSymbol(reader, tree);
+                int symbol = Inflater.Decoder.DecodeSymbol(reader, tree);
                 if (symbol < 16)
                 {
                     lengths[i] = symbol;
