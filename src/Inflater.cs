@@ -4,17 +4,17 @@ internal sealed class Inflater
 {
     public static void Inflate(System.IO.Stream input, System.IO.Stream output)
     {
-        byte[] array = new byte[4096];
-        global::Inflater.Decoder inflater = new global::Inflater.Decoder(input);
+        byte[] buffer = new byte[4096];
+        Decoder inflater = new Decoder(input);
         // Copies in 4096-byte pieces until the decoder returns nothing more.
         while (true)
         {
-            int num = inflater.Read(array, 0, array.Length);
-            if (num <= 0)
+            int read = inflater.Read(buffer, 0, buffer.Length);
+            if (read <= 0)
             {
                 break;
             }
-            output.Write(array, 0, num);
+            output.Write(buffer, 0, read);
         }
     }
     public sealed class Decoder
@@ -25,8 +25,8 @@ internal sealed class Inflater
         private const int EndOfBlock = 256;
         private const int MaxLengthSymbol = 285;
         private const int StoredLengthMask = 41959;
-        private Inflater.BitReader reader;
-        private BlockTrees tables;
+        private BitReader reader;
+        private BlockTrees trees;
         private bool lastBlock;
         private int storedRemaining;
         private long blockStartBits;
@@ -37,12 +37,12 @@ internal sealed class Inflater
         /// <summary>
         /// The ring holds 32769 bytes, so back-references up to that distance can be served.
         /// </summary>
-        private Inflater.OutputWindow window = new Inflater.OutputWindow(32769);
+        private OutputWindow window = new OutputWindow(32769);
         private int blockType = -1;
         private int copyDistance = -1;
         public Decoder(System.IO.Stream input)
         {
-            this.reader = new Inflater.BitReader(input);
+            this.reader = new BitReader(input);
         }
         public int Read(byte[] buffer, int offset, int count)
         {
@@ -96,7 +96,7 @@ internal sealed class Inflater
                 // The stored length is a 16-bit field that has been XORed with this mask. It is
                 // read only after the reader is aligned to a byte boundary.
                 this.storedRemaining = this.reader.ReadBits(16) ^ StoredLengthMask;
-                this.tables = null;
+                this.trees = null;
                 // A stored block never decodes symbols, so blockEnded is set to keep ReadBlock off
                 // the symbol path. The block ends when storedRemaining reaches 0 and ReadBlock
                 // returns 0.
@@ -105,16 +105,14 @@ internal sealed class Inflater
             else if (this.blockType == FixedBlock)
             {
                 this.storedRemaining = 0;
-                this.tables = InflaterTables.FixedTrees;
+                this.trees = InflaterTables.FixedTrees;
                 this.blockEnded = false;
             }
             else if (this.blockType == DynamicBlock)
             {
-                HuffmanCode[] literalLengths;
-                HuffmanCode[] distances;
-                this.ReadDynamicTables(this.reader, out literalLengths, out distances);
+                this.ReadDynamicTables(this.reader, out HuffmanCode[] literalLengths, out HuffmanCode[] distances);
                 this.storedRemaining = 0;
-                this.tables = InflaterTables.CreateTrees(literalLengths, distances);
+                this.trees = InflaterTables.CreateTrees(literalLengths, distances);
                 this.blockEnded = false;
             }
             this.positionBits = this.reader.Position;
@@ -146,7 +144,7 @@ internal sealed class Inflater
                 {
                     do
                     {
-                        int symbol = Inflater.Decoder.DecodeSymbol(this.reader, this.tables.LiteralLengthTree);
+                        int symbol = DecodeSymbol(this.reader, this.trees.LiteralLengthTree);
                         this.blockEnded = symbol == EndOfBlock;
                         if (this.blockEnded)
                         {
@@ -163,10 +161,8 @@ internal sealed class Inflater
                         // ignored.
                         if (symbol <= MaxLengthSymbol)
                         {
-                            int length = Inflater.Decoder.ReadLength(this.reader, symbol);
-                            int distance = Inflater.Decoder.ReadDistance(this.reader, this.tables.DistanceTree);
-                            this.copyDistance = distance;
-                            this.copyLength = length;
+                            this.copyLength = ReadLength(this.reader, symbol);
+                            this.copyDistance = ReadDistance(this.reader, this.trees.DistanceTree);
                             this.CopyMatch(buffer, ref offset, ref count);
                         }
                     }
@@ -203,17 +199,17 @@ internal sealed class Inflater
         }
         public bool Skip(int count)
         {
-            byte[] array = new byte[1024];
+            byte[] buffer = new byte[1024];
             while (count > 0)
             {
                 // Skips by decoding into a scratch buffer of at most 1024 bytes at a time. The
                 // result is true only when all count bytes were consumed.
-                int num = this.Read(array, 0, Math.Min(1024, count));
-                if (num <= 0)
+                int read = this.Read(buffer, 0, Math.Min(buffer.Length, count));
+                if (read <= 0)
                 {
                     break;
                 }
-                count -= num;
+                count -= read;
             }
             return count <= 0;
         }
@@ -221,11 +217,11 @@ internal sealed class Inflater
         {
             byte[] buffer = new byte[1024];
             // Decodes and discards the rest of the input.
-            while (this.Read(buffer, 0, 1024) > 0)
+            while (this.Read(buffer, 0, buffer.Length) > 0)
             {
             }
         }
-        private static int DecodeSymbol(Inflater.BitReader reader, HuffmanNode node)
+        private static int DecodeSymbol(BitReader reader, HuffmanNode node)
         {
             // Walks the tree one bit per level until it reaches a leaf.
             while (node != null && !node.IsLeaf)
@@ -234,48 +230,44 @@ internal sealed class Inflater
             }
             return node.Symbol;
         }
-        private static int ReadLength(Inflater.BitReader reader, int symbol)
+        private static int ReadLength(BitReader reader, int symbol)
         {
-            int baseLength;
-            int extraBits;
-            InflaterTables.GetLength(symbol, out baseLength, out extraBits);
+            InflaterTables.GetLength(symbol, out int baseLength, out int extraBits);
             if (extraBits > 0)
             {
                 return baseLength + reader.ReadBits(extraBits);
             }
             return baseLength;
         }
-        private static int ReadDistance(Inflater.BitReader reader, HuffmanNode tree)
+        private static int ReadDistance(BitReader reader, HuffmanNode tree)
         {
-            int symbol = Inflater.Decoder.DecodeSymbol(reader, tree);
+            int symbol = DecodeSymbol(reader, tree);
             int baseDistance = InflaterTables.DistanceBase[symbol];
             int extraBits = InflaterTables.DistanceExtraBits[symbol];
             if (extraBits <= 0)
             {
                 return baseDistance;
             }
-            int extra = reader.ReadBits(extraBits);
-            return baseDistance + extra;
+            return baseDistance + reader.ReadBits(extraBits);
         }
-        private void ReadDynamicTables(Inflater.BitReader reader, out HuffmanCode[] literalLengths, out HuffmanCode[] distances)
+        private void ReadDynamicTables(BitReader reader, out HuffmanCode[] literalLengths, out HuffmanCode[] distances)
         {
             // Header counts: 257 to 288 literal/length codes, 1 to 32 distance codes and 4 to 19
             // code-length codes.
             int literalCount = reader.ReadBits(5) + 257;
             int distanceCount = reader.ReadBits(5) + 1;
             int codeLengthCount = reader.ReadBits(4) + 4;
-            int[] order = InflaterTables.CodeLengthOrder;
             int[] codeLengthLengths = new int[19];
             for (int i = 0; i < codeLengthCount; i++)
             {
                 // Code-length code lengths arrive in the order given by the table. Entries not
                 // sent stay 0.
-                codeLengthLengths[order[i]] = reader.ReadBits(3);
+                codeLengthLengths[InflaterTables.CodeLengthOrder[i]] = reader.ReadBits(3);
             }
             HuffmanNode codeLengthTree = InflaterTables.BuildTree(InflaterTables.CreateCodes(codeLengthLengths));
             // Literal and distance lengths are read as one sequence, so a repeat run may cross
             // from one set into the other.
-            int[] lengths = Inflater.Decoder.ReadCodeLengths(reader, codeLengthTree, literalCount + distanceCount);
+            int[] lengths = ReadCodeLengths(reader, codeLengthTree, literalCount + distanceCount);
             literalLengths = new HuffmanCode[literalCount];
             for (int i = 0; i < literalCount; i++)
             {
@@ -289,12 +281,12 @@ internal sealed class Inflater
             }
             InflaterTables.AssignCodes(distances);
         }
-        private static int[] ReadCodeLengths(Inflater.BitReader reader, HuffmanNode tree, int total)
+        private static int[] ReadCodeLengths(BitReader reader, HuffmanNode tree, int total)
         {
             int[] lengths = new int[total];
             for (int i = 0; i < total; i++)
             {
-                int symbol = Inflater.Decoder.DecodeSymbol(reader, tree);
+                int symbol = DecodeSymbol(reader, tree);
                 if (symbol < 16)
                 {
                     lengths[i] = symbol;
@@ -354,7 +346,7 @@ internal sealed class Inflater
             this.bitsUsed += count;
             if (this.bitsInBuffer == this.bitsUsed)
             {
-                this.bitsInBuffer = (this.bitsUsed = 0);
+                this.bitsInBuffer = this.bitsUsed = 0;
                 this.bitBuffer = 0u;
                 return result;
             }
@@ -372,17 +364,17 @@ internal sealed class Inflater
             if (this.bitsInBuffer != this.bitsUsed)
             {
                 // Bits thrown away by alignment still count as consumed in Position.
-                this.Position += (long)(this.bitsInBuffer - this.bitsUsed);
+                this.Position += this.bitsInBuffer - this.bitsUsed;
             }
-            this.bitsInBuffer = (this.bitsUsed = 0);
+            this.bitsInBuffer = this.bitsUsed = 0;
             this.bitBuffer = 0u;
         }
         internal int ReadBytes(byte[] buffer, int offset, int count)
         {
-            int num = this.stream.Read(buffer, offset, count);
+            int read = this.stream.Read(buffer, offset, count);
             // Position advances by the bytes actually returned, which can be fewer than count.
-            this.Position += (long)(num << 3);
-            return num;
+            this.Position += read << 3;
+            return read;
         }
     }
     private sealed class OutputWindow
@@ -403,11 +395,11 @@ internal sealed class Inflater
             {
                 this.position = 0;
             }
-            this.TotalWritten += 1L;
+            this.TotalWritten++;
         }
         internal void Write(byte[] data, int offset, int count)
         {
-            this.TotalWritten += (long)count;
+            this.TotalWritten += count;
             // Only the last Size bytes can matter for later back-references, so a write this large
             // replaces the whole window.
             if (count >= this.Size)
@@ -436,25 +428,25 @@ internal sealed class Inflater
         }
         internal byte[] Read(int distance, int length)
         {
-            byte[] array = new byte[length];
+            byte[] result = new byte[length];
             if (this.position >= distance)
             {
-                Array.Copy(this.buffer, this.position - distance, array, 0, length);
-                return array;
+                Array.Copy(this.buffer, this.position - distance, result, 0, length);
+                return result;
             }
-            // The start lies before the ring's wrap point. num is how many bytes sit at the tail
-            // of the buffer.
-            int num = distance - this.position;
-            if (num >= length)
+            // The start lies before the ring's wrap point. tailLength is how many bytes sit at the
+            // tail of the buffer.
+            int tailLength = distance - this.position;
+            if (tailLength >= length)
             {
-                Array.Copy(this.buffer, this.Size - num, array, 0, length);
+                Array.Copy(this.buffer, this.Size - tailLength, result, 0, length);
             }
             else
             {
-                Array.Copy(this.buffer, this.Size - num, array, 0, num);
-                Array.Copy(this.buffer, 0, array, num, length - num);
+                Array.Copy(this.buffer, this.Size - tailLength, result, 0, tailLength);
+                Array.Copy(this.buffer, 0, result, tailLength, length - tailLength);
             }
-            return array;
+            return result;
         }
     }
 }

@@ -57,7 +57,7 @@ internal static class InflaterTables
         {
             distanceLengths[i] = 5;
         }
-        FixedTrees = InflaterTables.CreateTrees(InflaterTables.CreateCodes(literalLengths), InflaterTables.CreateCodes(distanceLengths));
+        FixedTrees = CreateTrees(CreateCodes(literalLengths), CreateCodes(distanceLengths));
     }
     internal static void GetLength(int symbol, out int baseLength, out int extraBits)
     {
@@ -117,7 +117,7 @@ internal static class InflaterTables
         {
             codes[i].Length = lengths[i];
         }
-        InflaterTables.AssignCodes(codes);
+        AssignCodes(codes);
         return codes;
     }
     internal static HuffmanNode BuildTree(HuffmanCode[] codes)
@@ -148,6 +148,6 @@ internal static class InflaterTables
     }
     internal static BlockTrees CreateTrees(HuffmanCode[] literalLengths, HuffmanCode[] distances)
     {
-        return new BlockTrees { LiteralLengthTree = InflaterTables.BuildTree(literalLengths), DistanceTree = InflaterTables.BuildTree(distances) };
+        return new BlockTrees { LiteralLengthTree = BuildTree(literalLengths), DistanceTree = BuildTree(distances) };
     }
 }
